@@ -9,6 +9,7 @@ using System.Drawing.Imaging;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
+using System.Media;
 using Microsoft.WindowsCE.Forms;
 
 namespace Selvivex.PocketSimon
@@ -835,6 +836,61 @@ namespace Selvivex.PocketSimon
         {
             return _images[(int)image];
         }
+	}
+
+	public class SoundCollection
+	{
+		public enum Sound
+		{
+			Blue = 0,
+			BlueShort,
+			Red,
+			RedShort,
+			Yellow,
+			YellowShort,
+			Green,
+			GreenShort,
+			Razz,
+			NumSounds
+		}
+
+		private byte[][] _sounds = null;
+
+		public SoundCollection()
+		{
+			// Each sound is read once into its own slot from the WAV resource named after its enum value.
+			_sounds = new byte[(int)SoundCollection.Sound.NumSounds][];
+
+			for(int i = 0; i < _sounds.Length; i++)
+			{
+				Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Selvivex.PocketSimon.Sounds." + ((SoundCollection.Sound)i).ToString() + ".wav");
+				_sounds[i] = new byte[stream.Length];
+				stream.Read(_sounds[i], 0, _sounds[i].Length);
+				stream.Close();
+			}
+		}
+
+		public byte[] GetSound(SoundCollection.Sound sound)
+		{
+			return _sounds[(int)sound];
+		}
+	}
+
+	internal class Utility
+	{
+		private Utility() {}
+
+		/// <summary>
+		/// Starts the WAV sound and returns at once; a null sound plays nothing.
+		/// </summary>
+		internal static void PlaySound(byte[] sound)
+		{
+			if(sound != null)
+			{
+				SoundPlayer player = new SoundPlayer(new MemoryStream(sound));
+				player.Play();
+			}
+		}
 	}
 
 	public class InstructionsDialog : Form
