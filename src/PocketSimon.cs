@@ -513,7 +513,7 @@ namespace Selvivex.PocketSimon
             _brush = new SolidBrush(this.ForeColor);
 
 			// The score files sit in the same directory as the executing assembly.
-			string executionPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string executionPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 
 			_highScore = 0;
             _lowHighScore = 0;
