@@ -1117,4 +1117,178 @@ namespace Selvivex.PocketSimon
             this.Refresh();
         }
     }
+
+	public class PocketSimon : Form
+	{
+		private ImageCollection _imageCollection = null;
+		private SoundCollection _soundCollection = null;
+		private HighScoreControl _highScoreControl = null;
+		private GamePage _gamePage = null;
+		private Bitmap _title = null;
+		private MainMenu _mainMenu;
+		private MenuItem _gameMenuItem;
+		private MenuItem _optionsMenuItem;
+		private MenuItem _instructionsMenuItem;
+		private MenuItem _resetHighScoresMenuItem;
+		private MenuItem _exitMenuItem;
+
+		public PocketSimon()
+		{
+			InitializeComponent();
+
+			_imageCollection = new ImageCollection();
+			_soundCollection = new SoundCollection();
+			_title = _imageCollection.GetImage(ImageCollection.Image.Title);
+
+			_highScoreControl = new HighScoreControl();
+			_highScoreControl.Location = new Point(50, 190);
+			_highScoreControl.Size = new Size(140, 80);
+			_highScoreControl.Parent = this;
+
+			// The game page covers the whole title page while a game runs.
+			_gamePage = new GamePage(this, _highScoreControl, _imageCollection, _soundCollection);
+			_gamePage.Size = this.ClientSize;
+			_gamePage.Visible = false;
+			_gamePage.Parent = this;
+		}
+
+		[STAThread]
+		static void Main()
+		{
+			Application.Run(new PocketSimon());
+		}
+
+		public void DoEvents()
+		{
+			Application.DoEvents();
+		}
+
+		public void GameOver()
+		{
+			_gamePage.Visible = false;
+			_gameMenuItem.Text = "New Game";
+
+			// The player chose to abandon the game while closing the window.
+			if(_gamePage.ApplicationExiting)
+			{
+				this.Close();
+			}
+		}
+
+		protected override void OnPaintBackground(PaintEventArgs e)
+		{
+			e.Graphics.DrawImage(_title, 0, 0, new Rectangle(0, 26, 240, 294), GraphicsUnit.Pixel);
+		}
+
+		/// <summary>
+		/// During a game AbortGame asks whether to abandon it and returns false, so the close is
+		/// cancelled; on Yes GameOver closes the window once the game has stopped.
+		/// </summary>
+		protected override void OnClosing(CancelEventArgs e)
+		{
+			e.Cancel = !_gamePage.AbortGame();
+			base.OnClosing(e);
+		}
+
+		protected override void OnActivated(EventArgs e)
+		{
+			_gamePage.ResumeGame();
+			base.OnActivated(e);
+		}
+
+		protected override void OnDeactivate(EventArgs e)
+		{
+			_gamePage.PauseGame();
+			base.OnDeactivate(e);
+		}
+
+		#region Windows Form Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this._mainMenu = new System.Windows.Forms.MainMenu();
+			this._gameMenuItem = new System.Windows.Forms.MenuItem();
+			this._optionsMenuItem = new System.Windows.Forms.MenuItem();
+			this._instructionsMenuItem = new System.Windows.Forms.MenuItem();
+			this._resetHighScoresMenuItem = new System.Windows.Forms.MenuItem();
+			this._exitMenuItem = new System.Windows.Forms.MenuItem();
+			// 
+			// _mainMenu
+			// 
+			this._mainMenu.MenuItems.Add(this._gameMenuItem);
+			this._mainMenu.MenuItems.Add(this._optionsMenuItem);
+			// 
+			// _gameMenuItem
+			// 
+			this._gameMenuItem.Text = "New Game";
+			this._gameMenuItem.Click += new System.EventHandler(this._gameMenuItem_Click);
+			// 
+			// _optionsMenuItem
+			// 
+			this._optionsMenuItem.MenuItems.Add(this._instructionsMenuItem);
+			this._optionsMenuItem.MenuItems.Add(this._resetHighScoresMenuItem);
+			this._optionsMenuItem.MenuItems.Add(this._exitMenuItem);
+			this._optionsMenuItem.Text = "Menu";
+			// 
+			// _instructionsMenuItem
+			// 
+			this._instructionsMenuItem.Text = "Instructions";
+			this._instructionsMenuItem.Click += new System.EventHandler(this._instructionsMenuItem_Click);
+			// 
+			// _resetHighScoresMenuItem
+			// 
+			this._resetHighScoresMenuItem.Text = "Reset High Scores";
+			this._resetHighScoresMenuItem.Click += new System.EventHandler(this._resetHighScoresMenuItem_Click);
+			// 
+			// _exitMenuItem
+			// 
+			this._exitMenuItem.Text = "Exit";
+			this._exitMenuItem.Click += new System.EventHandler(this._exitMenuItem_Click);
+			// 
+			// PocketSimon
+			// 
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+			this.MaximizeBox = false;
+			this.Menu = this._mainMenu;
+			this.ClientSize = new System.Drawing.Size(240, 294);
+			this.Text = "Pocket Simon";
+
+		}
+		#endregion
+
+		private void _gameMenuItem_Click(object sender, System.EventArgs e)
+		{
+			// While a game runs the same item ends it; StartGame returns only once the game is over.
+			if(_gamePage.Visible)
+			{
+				_gamePage.EndGame();
+			}
+			else
+			{
+				_gameMenuItem.Text = "End Game";
+				_gamePage.Visible = true;
+				_gamePage.BringToFront();
+				_gamePage.StartGame();
+			}
+		}
+		private void _instructionsMenuItem_Click(object sender, System.EventArgs e)
+		{
+			InstructionsDialog instructionsDialog = new InstructionsDialog();
+			instructionsDialog.ShowDialog();
+			instructionsDialog.Dispose();
+		}
+		private void _resetHighScoresMenuItem_Click(object sender, System.EventArgs e)
+		{
+			_highScoreControl.Reset();
+		}
+		private void _exitMenuItem_Click(object sender, System.EventArgs e)
+		{
+			this.Close();
+		}
+
+	}
+
 }
