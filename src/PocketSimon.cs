@@ -10,6 +10,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Media;
+using Microsoft.Win32;
 using Microsoft.WindowsCE.Forms;
 
 namespace Selvivex.PocketSimon
@@ -880,12 +881,21 @@ namespace Selvivex.PocketSimon
 	{
 		private Utility() {}
 
+		private static bool _soundDisabled = false;
+
+		internal static bool SoundDisabled
+		{
+			get { return _soundDisabled; }
+			set { _soundDisabled = value; }
+		}
+
 		/// <summary>
-		/// Starts the WAV sound and returns at once; a null sound plays nothing.
+		/// Starts the WAV sound and returns at once; a null sound, or any sound while sound is
+		/// disabled, plays nothing.
 		/// </summary>
 		internal static void PlaySound(byte[] sound)
 		{
-			if(sound != null)
+			if(sound != null && !_soundDisabled)
 			{
 				SoundPlayer player = new SoundPlayer(new MemoryStream(sound));
 				player.Play();
@@ -1130,6 +1140,8 @@ namespace Selvivex.PocketSimon
 		private MenuItem _optionsMenuItem;
 		private MenuItem _instructionsMenuItem;
 		private MenuItem _resetHighScoresMenuItem;
+		private MenuItem _disableSoundMenuItem;
+		private MenuItem _hideScoresMenuItem;
 		private MenuItem _exitMenuItem;
 
 		public PocketSimon()
@@ -1150,6 +1162,14 @@ namespace Selvivex.PocketSimon
 			_gamePage.Size = this.ClientSize;
 			_gamePage.Visible = false;
 			_gamePage.Parent = this;
+
+			using(RegistryKey key = Registry.CurrentUser.CreateSubKey(Constants.RegInfo.PocketSimonRegistryPath))
+			{
+				_disableSoundMenuItem.Checked = (int)key.GetValue(Constants.RegInfo.DisableSoundRegistryValueName, 0) != 0;
+				_hideScoresMenuItem.Checked = (int)key.GetValue(Constants.RegInfo.HideScoresRegistryValueName, 0) != 0;
+			}
+			Utility.SoundDisabled = _disableSoundMenuItem.Checked;
+			_highScoreControl.Visible = !_hideScoresMenuItem.Checked;
 		}
 
 		[STAThread]
@@ -1172,6 +1192,29 @@ namespace Selvivex.PocketSimon
 			if(_gamePage.ApplicationExiting)
 			{
 				this.Close();
+			}
+		}
+
+		/// <summary>
+		/// The first start records the end of the trial; a start after it has passed closes the
+		/// window before it is shown.
+		/// </summary>
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+
+			using(RegistryKey key = Registry.CurrentUser.CreateSubKey(Constants.RegInfo.PocketSimonRegistryPath))
+			{
+				string expiration = (string)key.GetValue(Constants.RegInfo.ExpirationDateRegistryValueName);
+				if(expiration == null)
+				{
+					key.SetValue(Constants.RegInfo.ExpirationDateRegistryValueName, DateTime.Now.AddDays(Constants.Registration.TrialLength).ToString(CultureInfo.InvariantCulture));
+				}
+				else if(DateTime.Parse(expiration, CultureInfo.InvariantCulture) < DateTime.Now)
+				{
+					MessageBox.Show("The trial period has expired.", "Pocket Simon");
+					this.Close();
+				}
 			}
 		}
 
@@ -1214,6 +1257,8 @@ namespace Selvivex.PocketSimon
 			this._optionsMenuItem = new System.Windows.Forms.MenuItem();
 			this._instructionsMenuItem = new System.Windows.Forms.MenuItem();
 			this._resetHighScoresMenuItem = new System.Windows.Forms.MenuItem();
+			this._disableSoundMenuItem = new System.Windows.Forms.MenuItem();
+			this._hideScoresMenuItem = new System.Windows.Forms.MenuItem();
 			this._exitMenuItem = new System.Windows.Forms.MenuItem();
 			// 
 			// _mainMenu
@@ -1230,6 +1275,8 @@ namespace Selvivex.PocketSimon
 			// 
 			this._optionsMenuItem.MenuItems.Add(this._instructionsMenuItem);
 			this._optionsMenuItem.MenuItems.Add(this._resetHighScoresMenuItem);
+			this._optionsMenuItem.MenuItems.Add(this._disableSoundMenuItem);
+			this._optionsMenuItem.MenuItems.Add(this._hideScoresMenuItem);
 			this._optionsMenuItem.MenuItems.Add(this._exitMenuItem);
 			this._optionsMenuItem.Text = "Menu";
 			// 
@@ -1242,6 +1289,16 @@ namespace Selvivex.PocketSimon
 			// 
 			this._resetHighScoresMenuItem.Text = "Reset High Scores";
 			this._resetHighScoresMenuItem.Click += new System.EventHandler(this._resetHighScoresMenuItem_Click);
+			// 
+			// _disableSoundMenuItem
+			// 
+			this._disableSoundMenuItem.Text = "Disable Sound";
+			this._disableSoundMenuItem.Click += new System.EventHandler(this._disableSoundMenuItem_Click);
+			// 
+			// _hideScoresMenuItem
+			// 
+			this._hideScoresMenuItem.Text = "Hide Scores";
+			this._hideScoresMenuItem.Click += new System.EventHandler(this._hideScoresMenuItem_Click);
 			// 
 			// _exitMenuItem
 			// 
@@ -1284,11 +1341,30 @@ namespace Selvivex.PocketSimon
 		{
 			_highScoreControl.Reset();
 		}
+		private void _disableSoundMenuItem_Click(object sender, System.EventArgs e)
+		{
+			_disableSoundMenuItem.Checked = !_disableSoundMenuItem.Checked;
+			Utility.SoundDisabled = _disableSoundMenuItem.Checked;
+			SaveSetting(Constants.RegInfo.DisableSoundRegistryValueName, _disableSoundMenuItem.Checked);
+		}
+		private void _hideScoresMenuItem_Click(object sender, System.EventArgs e)
+		{
+			_hideScoresMenuItem.Checked = !_hideScoresMenuItem.Checked;
+			_highScoreControl.Visible = !_hideScoresMenuItem.Checked;
+			SaveSetting(Constants.RegInfo.HideScoresRegistryValueName, _hideScoresMenuItem.Checked);
+		}
 		private void _exitMenuItem_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
 		}
 
+		private void SaveSetting(string valueName, bool value)
+		{
+			using(RegistryKey key = Registry.CurrentUser.CreateSubKey(Constants.RegInfo.PocketSimonRegistryPath))
+			{
+				key.SetValue(valueName, value ? 1 : 0);
+			}
+		}
 	}
 
 }
