@@ -1196,8 +1196,8 @@ namespace Selvivex.PocketSimon
 		}
 
 		/// <summary>
-		/// The first start records the end of the trial; a start after it has passed closes the
-		/// window before it is shown.
+		/// The first start records the end of the trial; a start after it has passed says so and
+		/// closes the window from the message loop, since it cannot close while it loads.
 		/// </summary>
 		protected override void OnLoad(EventArgs e)
 		{
@@ -1213,7 +1213,7 @@ namespace Selvivex.PocketSimon
 				else if(DateTime.Parse(expiration, CultureInfo.InvariantCulture) < DateTime.Now)
 				{
 					MessageBox.Show("The trial period has expired.", "Pocket Simon");
-					this.Close();
+					this.BeginInvoke(new MethodInvoker(this.Close));
 				}
 			}
 		}
