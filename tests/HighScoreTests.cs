@@ -1,9 +1,18 @@
+using System;
 using System.IO;
 using Selvivex.PocketSimon;
 using Xunit;
 
 public class HighScoreTests
 {
+	private static readonly Action<Player> ScoreOneThenMiss = p =>
+	{
+		if(p.Score == 0)
+			p.Tap(p.Expected);
+		else
+			p.TapWrong();
+	};
+
 	private static void WriteTable(string path, params int[] scores)
 	{
 		string xml = "<HighScores xmlns=\"http://www.selvivex.com/PocketSimon\">";
@@ -18,13 +27,7 @@ public class HighScoreTests
 		using(Player player = new Player())
 		{
 			player.Name = "  Bob  ";
-			player.Turn = p =>
-			{
-				if(p.Score == 0)
-					p.Tap(p.Expected);
-				else
-					p.TapWrong();
-			};
+			player.Turn = ScoreOneThenMiss;
 			player.PlayGame();
 
 			Assert.Equal(new[] { "New High Score!" }, player.Dialogs);
@@ -42,13 +45,7 @@ public class HighScoreTests
 		using(Player player = new Player())
 		{
 			player.Name = "   ";
-			player.Turn = p =>
-			{
-				if(p.Score == 0)
-					p.Tap(p.Expected);
-				else
-					p.TapWrong();
-			};
+			player.Turn = ScoreOneThenMiss;
 			player.PlayGame();
 
 			Assert.Equal("Anonymous 1;", Player.Table(player.Scores));
