@@ -1130,8 +1130,6 @@ namespace Selvivex.PocketSimon
 
 	public class PocketSimon : Form
 	{
-		private ImageCollection _imageCollection = null;
-		private SoundCollection _soundCollection = null;
 		private HighScoreControl _highScoreControl = null;
 		private GamePage _gamePage = null;
 		private Bitmap _title = null;
@@ -1148,9 +1146,8 @@ namespace Selvivex.PocketSimon
 		{
 			InitializeComponent();
 
-			_imageCollection = new ImageCollection();
-			_soundCollection = new SoundCollection();
-			_title = _imageCollection.GetImage(ImageCollection.Image.Title);
+			ImageCollection imageCollection = new ImageCollection();
+			_title = imageCollection.GetImage(ImageCollection.Image.Title);
 
 			_highScoreControl = new HighScoreControl();
 			_highScoreControl.Location = new Point(50, 190);
@@ -1158,7 +1155,7 @@ namespace Selvivex.PocketSimon
 			_highScoreControl.Parent = this;
 
 			// The game page covers the whole title page while a game runs.
-			_gamePage = new GamePage(this, _highScoreControl, _imageCollection, _soundCollection);
+			_gamePage = new GamePage(this, _highScoreControl, imageCollection, new SoundCollection());
 			_gamePage.Size = this.ClientSize;
 			_gamePage.Visible = false;
 			_gamePage.Parent = this;
