@@ -737,7 +737,8 @@ namespace Selvivex.PocketSimon
         {
             float yVal = 1;
 
-            e.Graphics.DrawRectangle(new Pen(Color.Black), 0, 0, this.Width-1, this.Height-1);
+            using(Pen pen = new Pen(Color.Black))
+                e.Graphics.DrawRectangle(pen, 0, 0, this.Width-1, this.Height-1);
             // The title takes 19 pixels and each score row 11 below it.
             e.Graphics.DrawString("Top Brainiacs", _titleFont, _brush, 20, yVal);
             yVal += 19;
