@@ -268,14 +268,13 @@ namespace Selvivex.PocketSimon
 		}
 		protected override void OnMouseDown(MouseEventArgs e)
         {
-            int tempSequenceNum = _sequenceNum;
             // Any tap, even one outside the player's turn, restarts the five-second inactivity
             // count.
             _timeoutCounter = 10;
 
 			if(_playersTurn && _sequenceNum<_sequence.Count)
 			{
-				ImageCollection.Image button = (ImageCollection.Image)_sequence[tempSequenceNum];
+				ImageCollection.Image button = (ImageCollection.Image)_sequence[_sequenceNum];
 				ImageCollection.Image image = ImageCollection.Image.NumImages;
 
 				// The screen is split into quadrants at x = 116 and y = 150: right top Red, right
@@ -475,8 +474,6 @@ namespace Selvivex.PocketSimon
 			// flashes the button the player should have tapped next.
 			if(Interlocked.Decrement(ref _timeoutCounter) == 0)
             {
-                int tempSequenceNum = _sequenceNum;
-                
 				_playersTurn = false;
                 // Setting _mistake ends the inner wait in StartGame and also makes the outer loop
                 // stop the game.
@@ -484,7 +481,7 @@ namespace Selvivex.PocketSimon
 
                 // _sequenceNum indexes the next expected button, so it is below _sequence.Count
                 // while it is still the player's turn.
-                this.ActivateButton((ImageCollection.Image)_sequence[tempSequenceNum], false, true);
+                this.ActivateButton((ImageCollection.Image)_sequence[_sequenceNum], false, true);
             }
 		}
     }
