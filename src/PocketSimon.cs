@@ -186,7 +186,7 @@ namespace Selvivex.PocketSimon
 					}
 
 					NameDialog nameDialog = new NameDialog();
-					nameDialog.Message = text.ToString();
+					nameDialog.Message = text;
 					nameDialog.Text = title;
 					nameDialog.ShowDialog();
 
